@@ -84,8 +84,8 @@ public class GameHUDManager : MonoBehaviour
 	
 	void Update ()
 	{
-		// Steps toward the score in jumps of 1111, 111 or 11; e.g. a gap of 250 gives 111, 111,
-		// then the last 28 in one step.
+		// Steps toward the score in jumps of 1111, 111 or 11; e.g. a gap of 250 gives 111, 111, 11,
+		// 11, then the last 6 in one step.
 		if (_displayedScore < _score) {
 			int d = _score - _displayedScore;
 			if (d > 1111) {
