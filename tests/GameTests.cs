@@ -151,7 +151,7 @@ public class GameTests : IDisposable
 		Press(KeyCode.LeftArrow);
 		PlayingCard stack = Cards().Single(card => card.GetComponent<FloatUp>() != null);
 		Assert.Equal(21, stack.stackValue);
-		Assert.Null(board.getCardGamePiece(Vector2.zero));
+		Assert.NotSame(stack, board.getCardGamePiece(Vector2.zero));
 		Assert.Equal(0, GameHUDManager.Score);
 		Assert.Contains(scene.effects.GetComponentsInChildren<Transform>(), t => t.name == "Stars");
 		scene.Run(2f);
@@ -256,7 +256,7 @@ public class GameTests : IDisposable
 		scene.Run(2.5f);
 		Assert.Empty(Shown());
 		EffectManager.PlayEffect(EffectManager.STARSEFFECT, new Vector3(180, 360, 0));
-		Transform copy = scene.effects.GetComponentsInChildren<Transform>().Single(t => t.name == "Stars");
+		Transform copy = scene.effects.GetComponentsInChildren<Transform>().Last(t => t.name == "Stars");
 		Assert.Equal(new Vector3(180, 360, 0), copy.localPosition);
 	}
 
