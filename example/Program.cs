@@ -74,6 +74,10 @@ public static class Program
 				continue;
 			}
 			scene.Run(Settle);
+			// The demo may be mid-slide; the screen waits for its stacks to land.
+			while (Array.Exists(scene.board.GetComponentsInChildren<PlayingCard>(), card => card.isSliding)) {
+				scene.Run(CardsScene.FrameTime);
+			}
 			Console.Write(scene.Render());
 		}
 	}

@@ -10,7 +10,7 @@ public class UIWidget : MonoBehaviour
 	public int depth;
 	public int width = 100;
 	public int height = 24;
-	public Color color = Color.white;
+	public Color color;
 }
 
 public class UILabel : UIWidget

@@ -24,7 +24,6 @@ namespace UnityEngine
 		public static Vector2 Lerp (Vector2 a, Vector2 b, float t) { return Vector3.Lerp(a, b, t); }
 		public static implicit operator Vector3 (Vector2 v) { return new Vector3(v.x, v.y, 0); }
 		public static implicit operator Vector2 (Vector3 v) { return new Vector2(v.x, v.y); }
-		public override string ToString () { return "(" + x + ", " + y + ")"; }
 	}
 
 	public struct Vector3
@@ -63,7 +62,6 @@ namespace UnityEngine
 
 		public Color (float r, float g, float b, float a = 1f) { this.r = r; this.g = g; this.b = b; this.a = a; }
 
-		public static Color white { get { return new Color(1, 1, 1); } }
 		public static Color yellow { get { return new Color(1, 0.92f, 0.016f); } }
 		public static Color magenta { get { return new Color(1, 0, 1); } }
 	}
