@@ -31,11 +31,8 @@ public class GameTests : IDisposable
 	void NewGame (params (int x, int y, CardsGameBoard.CardNames[] ranks)[] stacks)
 	{
 		overlay.startNewGame();
+		// A destroyed card reads as null in its cell.
 		foreach (PlayingCard card in Cards()) UnityEngine.Object.Destroy(card.gameObject);
-		for (int i = 0; i < 16; i++) {
-			board.setCardGamePiece(new Vector2(i % 4, i / 4), null);
-			board.setStackValue(new Vector2(i % 4, i / 4), 0);
-		}
 		foreach (var (x, y, ranks) in stacks) {
 			PlayingCard[] cards = ranks.Select(rank => {
 				PlayingCard card = NGUITools.AddChild(board.gameObject, board.cardTemplate.gameObject).GetComponent<PlayingCard>();
@@ -166,7 +163,7 @@ public class GameTests : IDisposable
 	}
 
 	[Fact]
-	public void GameOverShowsResultsAndStopsSlides ()
+	public void GameOverShowsTheResultsWithoutPause ()
 	{
 		NewGame(Enumerable.Range(0, 16).Where(i => i != 3).Select(i => (i % 4, i / 4, new[] { Ace, Ace, Ace, Ace })).ToArray());
 		GameHUDManager.AddScore(100);
