@@ -23,6 +23,11 @@ public class StackValue : MonoBehaviour
 	{
 	}
 
+	void OnDestroy ()
+	{
+		CardsGameBoard.cardAtlasChanged -= atlasChanged;
+	}
+
 	void atlasChanged (bool largeCards)
 	{
 		Vector2 size = largeCards ? largeSize : normalSize;

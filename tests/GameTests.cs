@@ -157,9 +157,12 @@ public class GameTests : IDisposable
 		Assert.Equal("200", GameObject.Find("Score").GetComponent<UILabel>().text);
 		Assert.Contains(GameObject.Find("Messages").GetComponentsInChildren<UILabel>(), label => label.text == GameHUDManager.NEW_BEST);
 		PlayerPrefs.path = PlayerPrefs.path;
+		UILabel oldTotal = board.stackValues[0].valueLabel;
 		CardsScene relaunched = new CardsScene();
 		relaunched.Run(0.1f);
 		Assert.Equal("Best Score: 200", relaunched.overlay.highscoreLabel.text);
+		relaunched.board.setLargeCards(true);
+		Assert.Equal(24, oldTotal.height);
 	}
 
 	[Fact]
