@@ -131,7 +131,7 @@ public class CardsGameBoard : MonoBehaviour
 		card.isFaceDown = false;
 	}
 
-	public void SlideAllLetters (Vector2 dir)
+	public void SlideAllCards (Vector2 dir)
 	{
 		validSlide = false;
 		// The controller sends keys in every mode; only the demo and a game in play slide, and not

@@ -43,7 +43,7 @@ public class CardsGameController : MonoBehaviour
 		} else {
 			return;
 		}
-		cardsGameBoard.SlideAllLetters(dir);
+		cardsGameBoard.SlideAllCards(dir);
 		// Setting 1 here means keyboard input resumes once another 0.5 seconds pass the 1.5
 		// threshold below.
 		elapsedTime = 1f;
@@ -59,7 +59,7 @@ public class CardsGameController : MonoBehaviour
 			// Demo mode picks a random direction every cycle; a valid slide waits 1.0s before the
 			// next try, an invalid one only 0.1s.
 			Vector2 dir = CardsGameBoard.Directions[Random.Range(0, CardsGameBoard.Directions.Length)];
-			cardsGameBoard.SlideAllLetters(dir);
+			cardsGameBoard.SlideAllCards(dir);
 			if (cardsGameBoard.validSlide) {
 				elapsedTime = 0.5f;
 			} else {
@@ -92,7 +92,7 @@ public class CardsGameController : MonoBehaviour
 			} else {
 				return;
 			}
-			cardsGameBoard.SlideAllLetters(dir);
+			cardsGameBoard.SlideAllCards(dir);
 			waitForTouchUp = true;
 			elapsedTime = 0;
 		}
