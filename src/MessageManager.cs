@@ -43,7 +43,7 @@ public class MessageManager : MonoBehaviour
 			UILabel newLabel = go.GetComponent<UILabel>();
 			newLabel.text = text;
 			newLabel.color = color;
-			elapsedTime = 1;
+			elapsedTime = DelayBetweenMessages;
 			
 			// The label is destroyed when the move tween ends, at 2.5s; the fade runs from 1s to
 			// 3s and is cut short by that.
