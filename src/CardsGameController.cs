@@ -85,9 +85,9 @@ public class CardsGameController : MonoBehaviour
 			Vector2 dir = Vector2.zero;
 			float absX = Mathf.Abs(delta.x);
 			float absY = Mathf.Abs(delta.y);
-			if ((absX > 2f * absY)) {
+			if (absX > 2f * absY) {
 				dir.x = Mathf.Sign(delta.x);
-			} else if ((absY > 2f * absX)) {
+			} else if (absY > 2f * absX) {
 				dir.y = Mathf.Sign(delta.y);
 			} else {
 				return;

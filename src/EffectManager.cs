@@ -34,7 +34,7 @@ public class EffectManager : MonoBehaviour
 		if (effectID >= instance.effectObjects.Length) {
 			return;
 		}
-		GameObject go = NGUITools.AddChild(instance.transform.gameObject, instance.effectObjects[effectID]);
+		GameObject go = NGUITools.AddChild(instance.gameObject, instance.effectObjects[effectID]);
 		go.transform.localPosition = position;
 		go.SetActive(true);
 	}

@@ -113,7 +113,7 @@ public class PlayingCard : MonoBehaviour
 		if (pos.x < 0 || pos.x >= 4 || pos.y < 0 || pos.y >= 4) {
 			return;
 		}
-		destinationGridPosition = currentGridPosition + slideDirection;
+		destinationGridPosition = pos;
 		PlayingCard gamePiece = cardsGameBoard.getCardGamePiece(destinationGridPosition);
 		if (gamePiece != null) {
 			// A move into another card is refused if the total would pass 21, the target already
@@ -133,8 +133,7 @@ public class PlayingCard : MonoBehaviour
 
 	public override string ToString ()
 	{
-		string str = rank.ToString() + " of " + suit.ToString() + "(" + cardIndex + ")";
-		return str;
+		return rank.ToString() + " of " + suit.ToString() + "(" + cardIndex + ")";
 	}
 
 	public void AddCardToStack (PlayingCard oCard)
